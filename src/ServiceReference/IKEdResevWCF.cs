@@ -30,11 +30,8 @@ namespace KEdResevBD.ServiceReference {
         [global::System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
         object AS_DataRequest(string ProviderName, object[] Data);
         
-        /// <summary>
-        /// No known-type attribute here, so a returned array may not deserialize unless it is
-        /// declared elsewhere.
-        /// </summary>
         [global::System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKEdResevWCF/AS_GetProviderNames", ReplyAction="http://kactus/IKEdResevWCF/AS_GetProviderNamesResponse")]
+        [global::System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
         object AS_GetProviderNames();
         
         [global::System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKEdResevWCF/AS_GetParams", ReplyAction="http://kactus/IKEdResevWCF/AS_GetParamsResponse")]
