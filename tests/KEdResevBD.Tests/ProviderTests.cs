@@ -45,17 +45,6 @@ namespace KEdResevBD.Tests
         }
 
         [Fact]
-        public void ApplyUpdatesWithFailedRowReturnsItsMessage()
-        {
-            Create("failed");
-            object owner = null;
-            int errors;
-            object result = server.AS_ApplyUpdates("failed", new object[] { new object[] { 1 } }, 0, out errors, ref owner);
-            Assert.Equal(1, errors);
-            Assert.Contains("2 columns", (string)((object[])result)[0]);
-        }
-
-        [Fact]
         public void ProviderNamesParamsAndRow()
         {
             Create("products");

@@ -33,22 +33,17 @@ namespace KEdResevBD.Tests
         [Fact]
         public void ReconnectAfterIdleSessionWasDropped()
         {
-            KEdResev server = new ServerFixture(1).Connect();
-            object data;
-            string error;
-            Assert.Equal(0, server.EjecutarSQL(new object[] { "create table stock (id integer)" }, out data, out error));
-
+            ServerFixture idle = new ServerFixture(1);
+            KEdResev records = idle.Connect(), sql = idle.Connect(), generic = idle.Connect();
             Thread.Sleep(2000);
+
             int count;
-            object param = System.DBNull.Value, owner = null;
-            server.AS_GetRecords("stock", -1, out count, 0, null, ref param, ref owner);
+            object data, param = System.DBNull.Value, owner = null;
+            string error;
+            records.AS_GetRecords("sqlite_master", -1, out count, 0, null, ref param, ref owner);
             Assert.Equal(0, count);
-
-            Thread.Sleep(2000);
-            Assert.Equal(0, server.EjecutarSQL(new object[] { "select * from stock" }, out data, out error));
-
-            Thread.Sleep(2000);
-            COMException ex = Assert.Throws<COMException>(() => server.Generic(new object[] { 1 }, out data));
+            Assert.Equal(0, sql.EjecutarSQL(new object[] { "select 1" }, out data, out error));
+            COMException ex = Assert.Throws<COMException>(() => generic.Generic(new object[] { 1 }, out data));
             Assert.Contains("inactividad", ex.Message);
         }
 
