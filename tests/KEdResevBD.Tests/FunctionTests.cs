@@ -43,8 +43,7 @@ namespace KEdResevBD.Tests
         [Fact]
         public void EjecutarSQLBeforeLoginIsComExceptionWithTheFault()
         {
-            KEdResev notLogged = new KEdResev();
-            notLogged.Set_Appserver("localhost", fixture.Port.ToString());
+            KEdResev notLogged = fixture.Create();
             object data;
             string error;
             COMException ex = Assert.Throws<COMException>(() => notLogged.EjecutarSQL(new object[] { "select 1" }, out data, out error));

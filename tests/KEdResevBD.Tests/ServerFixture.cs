@@ -22,12 +22,21 @@ namespace KEdResevBD.Tests
         }
 
         /// <summary>
-        /// A KEdResev as a caller uses it: Set_Appserver, then ProgramLogin.
+        /// A KEdResev as a caller uses it: Set_Appserver, not yet logged in.
         /// </summary>
-        public KEdResev Connect()
+        public KEdResev Create()
         {
             KEdResev server = new KEdResev();
             server.Set_Appserver("localhost", Port.ToString());
+            return server;
+        }
+
+        /// <summary>
+        /// A KEdResev after Set_Appserver and ProgramLogin.
+        /// </summary>
+        public KEdResev Connect()
+        {
+            KEdResev server = Create();
             object dataOut;
             string error;
             Assert.Equal(0, server.ProgramLogin(new object[] { "user", "password" }, out dataOut, out error));

@@ -20,8 +20,7 @@ namespace KEdResevBD.Tests
         [Fact]
         public void ProgramLogin()
         {
-            KEdResev server = new KEdResev();
-            server.Set_Appserver("localhost", fixture.Port.ToString());
+            KEdResev server = fixture.Create();
             object data;
             string error;
             Assert.Equal(1, server.ProgramLogin(new object[] { "user", "" }, out data, out error));
