@@ -42,9 +42,10 @@ namespace KEdResevBD
         private string g_valueB;
 
         /// <summary>
-        /// On a communication failure or timeout the update is sent once more after reconnecting; a
-        /// second failure escapes as a raw WCF exception instead of a COMException. The server may
-        /// already have applied the first attempt.
+        /// On a communication failure the update is sent once more after reconnecting; a second
+        /// failure escapes as a raw WCF exception instead of a COMException. The server may already
+        /// have applied the first attempt. After a timeout it reconnects but does not send the
+        /// update again, and reports the timeout with the inactivity message.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -72,14 +73,10 @@ namespace KEdResevBD
                 else
                     return Resultado;
             }
-            catch (TimeoutException)
+            catch (TimeoutException toex)
             {
                 InicializaServer();
-                object Resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (Resultado == null)
-                    return DBNull.Value;
-                else
-                    return Resultado;
+                throw new COMException(toex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -357,7 +354,9 @@ namespace KEdResevBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // The previous channel is replaced without being closed or aborted.
+            // The previous channel is aborted, as after a dropped session Close would throw.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<ServiceReference.IKEdResevWCF>(valueA, valueB).Channel;
 
         }
@@ -553,8 +552,8 @@ namespace KEdResevBD
             }
             catch (CommunicationException)
             {
-                // After a connection failure or timeout the SQL call is sent once more. Statements
-                // that change data may run twice if the first attempt reached the server.
+                // After a connection failure the SQL call is sent once more. Statements that change
+                // data may run twice if the first attempt reached the server.
                 InicializaServer();
 
                 object[] Data = (object[])pDataIN;
@@ -563,15 +562,11 @@ namespace KEdResevBD
                 pDataOUT = RecData;
                 return Result;
             }
-            catch (TimeoutException)
+            catch (TimeoutException toex)
             {
+                // The server may already have run the statement, so it is not sent again.
                 InicializaServer();
-
-                object[] Data = (object[])pDataIN;
-                object[] RecData;
-                int Result = com.EjecutarSQL(Data, out RecData, out pStError);
-                pDataOUT = RecData;
-                return Result;
+                throw new COMException(toex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
