@@ -2,9 +2,7 @@ using KactusDiscovery;
 using System;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using System.ServiceModel;
 using Midas;
-using System.ServiceModel;
 namespace KEdResevBD
 {
     /// <summary>
