@@ -36,8 +36,8 @@ namespace KEdResevBD
         /// Connection arguments kept from Set_Appserver so InicializaServer can rebuild the channel
         /// without the caller's help.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         /// <summary>
         /// On a communication failure the update is sent once more after reconnecting; a second
@@ -339,7 +339,7 @@ namespace KEdResevBD
         private void InicializaServer()
         {
             #region Metodo Optimistico
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // A login result of 1 counts as failure here, and the server's error text is raised as
             // a COMException. If the re-login hits a communication error instead, ProgramLogin
             // returns 0 and the retry goes ahead anyway.
@@ -348,14 +348,14 @@ namespace KEdResevBD
             #endregion
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // The previous channel is aborted, as after a dropped session Close would throw.
             if (com != null)
                 ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<ServiceReference.IKEdResevWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKEdResevWCF>(host, port).Channel;
 
         }
 
