@@ -488,8 +488,7 @@ namespace KEdResevBD
             try
             {
                 object[] Data = (object[])pDataIN;                
-                int Result = com.GenerarRMT(Data);
-                return Result;
+                return com.GenerarRMT(Data);
             }
             catch (FaultException oFault)
             {
